@@ -129,6 +129,8 @@ public class ProceduralIslands : MonoBehaviour
     private void Awake()
     {
         instance = this;
+        chunks.Clear();
+        cleanupList.Clear();
     }
 
     void Start()
@@ -138,6 +140,7 @@ public class ProceduralIslands : MonoBehaviour
 
         prevPlayerPosition = Vector3.forward;
         UpdateChunks(false);
+        StartCoroutine(CleanupLoop());
     }
 
     // Sorts the chunk object list so the rarest objects are first and the most common are last.
@@ -145,13 +148,14 @@ public class ProceduralIslands : MonoBehaviour
     {
         for (int i = 0; i < chunkObjects.Count; i++)
         {
-            // This is a single bubble pass, so one element moves at most one slot toward the
-            // front. Only a list that is already nearly sorted ends up fully ordered.
+            // After a swap the index steps back one slot, so a rarer object keeps moving toward
+            // the front until it is in place and the whole list ends up ordered.
             if (i < chunkObjects.Count - 1 && chunkObjects[i].spawnChance > chunkObjects[i + 1].spawnChance)
             {
                 ChunkObject temp = chunkObjects[i];
                 chunkObjects[i] = chunkObjects[i + 1];
                 chunkObjects[i + 1] = temp;
+                i = Mathf.Max(i - 2, -1);
             }
         }
     }
@@ -480,12 +484,11 @@ public class ProceduralIslands : MonoBehaviour
 
             for (int i = 0; i < objectsToSpawn; i++)
             {
-                int index = UnityEngine.Random.Range(0, triangles.Count);
-                triangles.Remove(triangles[index]);
+                int index = triangles[UnityEngine.Random.Range(0, triangles.Count)];
+                triangles.Remove(index);
 
-                // This turns a position in the shrinking list into a vertex offset, not the stored
-                // triangle id. The three vertices read next are mesh.vertices[index] up to [index
-                // + 2].
+                // This turns the stored triangle id into a vertex offset. The three vertices read
+                // next are mesh.vertices[index] up to [index + 2].
                 index *= 3;
 
                 // Spawn the object in a triangle in the island mesh.
@@ -560,6 +563,16 @@ public class ProceduralIslands : MonoBehaviour
                 Destroy(gameObject);
             }
 
+            yield return null;
+        }
+    }
+
+    // A new cleanup pass starts each time the last one ends.
+    IEnumerator CleanupLoop()
+    {
+        while (true)
+        {
+            yield return StartCoroutine(CleanupObjects());
             yield return null;
         }
     }

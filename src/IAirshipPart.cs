@@ -1,0 +1,4 @@
+public interface IAirshipPart
+{
+    AirshipGroup AirshipGroup { get; }
+}

@@ -1,0 +1,14 @@
+// Stand-in for the Unity engine (UI package: event system interfaces): not the project's code.
+namespace UnityEngine.EventSystems;
+
+public interface IEventSystemHandler { }
+
+public interface IPointerDownHandler : IEventSystemHandler
+{
+    void OnPointerDown(PointerEventData eventData);
+}
+
+public class PointerEventData
+{
+    public Vector2 position { get; set; }
+}
