@@ -142,7 +142,11 @@ public static class Scenes
         part.interactionTextLeftCollected = "Place\nRotate\nDrop";
         part.interactionTextRightCollected = " <i>0<#A37DE7>1</color>2</i>\n R\n Q";
         part.interactionTextLinesCollected = 3;
-        Inspectable<Spyglass>("Spyglass", world.transform, new Vector3(3.5f, 10.8f, 3.5f)).titleText = "Spyglass";
+        Spyglass spyglass = Inspectable<Spyglass>("Spyglass", world.transform, new Vector3(3.5f, 10.8f, 3.5f));
+        spyglass.titleText = "Spyglass";
+        spyglass.fovSpeed = 2;
+        spyglass.spyglassVignetteIntensity = 0.6f;
+        spyglass.spyglassLensDistortionIntensity = -0.5f;
         Inspectable<RotatingInspectable>("Cannon", world.transform, new Vector3(-3.5f, 10.8f, 3.5f)).titleText = "Cannon";
         RespawnStation station = Part<RespawnStation>("Respawn Station", world.transform, new Vector3(5, 10.8f, 0));
         station.titleText = "Respawn Station";
@@ -295,7 +299,7 @@ public static class Scenes
         {
             Pigeon.Button button = Button("Rebind " + binding, controls, new Vector2(0, 300 - (int)binding * 90), null);
             RebindButton rebind = button.gameObject.AddComponent<RebindButton>();
-            rebind.text = button.GetComponentInChildren<TextMeshProUGUI>();
+            rebind.text = button.GetComponentsInChildren<TextMeshProUGUI>(true)[0];
             rebind.menuController = menuController;
             rebind.inputBinding = binding;
         }

@@ -57,13 +57,11 @@ public class Collectable : MonoBehaviour, ICollectable
     protected virtual void Awake()
     {
         windObject = GetComponent<WindObject>();
-        if (!windObject)
-            windObject = gameObject.AddComponent<WindObject>();
         if (renderers == null || renderers.Length == 0)
             renderers = GetComponentsInChildren<Renderer>();
         defaultMaterials = new Material[renderers.Length][];
         for (int i = 0; i < renderers.Length; i++)
-            defaultMaterials[i] = renderers[i].materials;
+            defaultMaterials[i] = renderers[i].sharedMaterials;
         colliders = GetComponentsInChildren<Collider>();
         box = GetComponent<BoxCollider>();
         rigidbody = GetComponent<Rigidbody>();
@@ -88,7 +86,7 @@ public class Collectable : MonoBehaviour, ICollectable
         if (playerInteract.rotating)
         {
             Vector2 delta = playerInteract.input.MouseDelta * playerInteract.playerLook.lookSensitivity;
-            manualRotation = Quaternion.Euler(delta.y, -delta.x, 0) * manualRotation;
+            manualRotation = Quaternion.Euler(-delta.y, delta.x, 0) * manualRotation;
             playerInteract.rotationArrows.position = transform.position;
         }
 
@@ -289,16 +287,16 @@ public class Collectable : MonoBehaviour, ICollectable
     {
         foreach (Renderer renderer in renderers)
         {
-            Material[] materials = new Material[renderer.materials.Length];
+            Material[] materials = new Material[renderer.sharedMaterials.Length];
             Array.Fill(materials, material);
-            renderer.materials = materials;
+            renderer.sharedMaterials = materials;
         }
     }
 
     protected void SetRendererMaterialsToDefault()
     {
         for (int i = 0; i < renderers.Length; i++)
-            renderers[i].materials = defaultMaterials[i];
+            renderers[i].sharedMaterials = defaultMaterials[i];
     }
 
     // Whether the collider box, with the part's pivot at position, would overlap anything. The box

@@ -30,7 +30,7 @@ public class BoxCollider : Collider
 {
     public Vector3 center, size = Vector3.one;
 
-    Vector3[] Corners(out Vector3[] axes)
+    internal Vector3[] Corners(out Vector3[] axes)
     {
         Quaternion q = transform.rotation;
         axes = Array.ConvertAll(Physics.axes, a => q * a);
@@ -50,46 +50,50 @@ public class MeshCollider : Collider
 {
     public Mesh sharedMesh;
 
-    // Position, rotation and lossy scale place the points, as for a box.
-    Vector3[] World(Vector3[] local)
-    {
-        Vector3 p = transform.position, s = transform.lossyScale;
-        Quaternion q = transform.rotation;
-        return Array.ConvertAll(local, v => p + q * Vector3.Scale(s, v));
-    }
+    public override Bounds bounds => !sharedMesh ? new(transform.position, Vector3.zero)
+        : Physics.BoundsOf(Array.ConvertAll(Physics.Corners(sharedMesh.bounds.center, Physics.axes, sharedMesh.bounds.extents), transform.TransformPoint));
 
-    // Three world points to a triangle.
-    Vector3[] Triangles() => sharedMesh == null ? new Vector3[0] : World(Array.ConvertAll(sharedMesh.triangles, i => sharedMesh.vertices[i]));
-
-    public override Bounds bounds => sharedMesh == null ? new(transform.position, Vector3.zero)
-        : Physics.BoundsOf(World(Physics.Corners(sharedMesh.bounds.center, Physics.axes, sharedMesh.bounds.extents)));
-
+    // In the mesh's local space: the map is affine, so the ray parameter stays the world distance.
     internal override bool Cast(Vector3 o, Vector3 d, out float t, out Vector3 n)
     {
-        Vector3[] w = Triangles();
+        Transform tr = transform;
+        Vector3 lo = tr.InverseTransformPoint(o), ld = tr.InverseTransformPoint(o + d) - lo;
+        Vector3[] v = sharedMesh.vertices;
+        int[] tri = sharedMesh.triangles;
+        int best = -1;
         t = float.PositiveInfinity;
         n = default;
-        for (int i = 0; i + 2 < w.Length; i += 3)
+        for (int i = 0; i + 2 < tri.Length; i += 3)
         {
-            float h = Physics.RayTriangle(o, d, w[i], w[i + 1], w[i + 2]);
+            float h = Physics.RayTriangle(lo, ld, v[tri[i]], v[tri[i + 1]], v[tri[i + 2]]);
             if (h > 0 && h < t)
             {
                 t = h;
-                n = Vector3.Cross((w[i + 1] - w[i]).normalized, (w[i + 2] - w[i]).normalized).normalized;
+                best = i;
             }
         }
+        if (best < 0) return false;
+        Vector3 a = tr.TransformPoint(v[tri[best]]);
+        n = Vector3.Cross((tr.TransformPoint(v[tri[best + 1]]) - a).normalized, (tr.TransformPoint(v[tri[best + 2]]) - a).normalized).normalized;
         if (Vector3.Dot(n, d) > 0) n = -n;
-        return t < float.PositiveInfinity;
+        return true;
     }
 
     internal override bool Overlaps(Vector3[] corners, Vector3[] axes)
     {
-        Vector3[] w = Triangles();
-        Bounds q = Physics.BoundsOf(corners);
-        for (int i = 0; i + 2 < w.Length; i += 3)
+        Transform tr = transform;
+        Bounds q = Physics.BoundsOf(Array.ConvertAll(corners, tr.InverseTransformPoint));
+        Vector3[] v = sharedMesh.vertices;
+        int[] tri = sharedMesh.triangles;
+        for (int i = 0; i + 2 < tri.Length; i += 3)
         {
-            Vector3[] p = { w[i], w[i + 1], w[i + 2] }, e = { (p[1] - p[0]).normalized, (p[2] - p[1]).normalized, (p[0] - p[2]).normalized };
-            if (Physics.BoundsOf(p).Intersects(q) && Physics.Sat(corners, axes, axes, p, new[] { Vector3.Cross(e[0], e[1]) }, e)) return true;
+            Bounds b = new(v[tri[i]], Vector3.zero);
+            b.Encapsulate(v[tri[i + 1]]);
+            b.Encapsulate(v[tri[i + 2]]);
+            if (!b.Intersects(q)) continue;
+            Vector3[] p = { tr.TransformPoint(v[tri[i]]), tr.TransformPoint(v[tri[i + 1]]), tr.TransformPoint(v[tri[i + 2]]) };
+            Vector3[] e = { (p[1] - p[0]).normalized, (p[2] - p[1]).normalized, (p[0] - p[2]).normalized };
+            if (Physics.Sat(corners, axes, axes, p, new[] { Vector3.Cross(e[0], e[1]) }, e)) return true;
         }
         return false;
     }

@@ -24,7 +24,7 @@ public static class Physics
     internal static readonly Vector3[] axes = { Vector3.right, Vector3.up, Vector3.forward };
     static HashSet<(Collider, Collider)> touching = new();
 
-    static List<Collider> Live(int mask) => Object.FindObjectsOfType<Collider>().Where(c => c.enabled && c.gameObject.activeInHierarchy && (mask & 1 << c.gameObject.layer) != 0).ToList();
+    static List<Collider> Live(int mask) => Object.FindObjectsOfType<Collider>().Where(c => c.enabled && c.gameObject.activeInHierarchy && (mask & 1 << c.gameObject.layer) != 0 && !(c is MeshCollider m && !m.sharedMesh)).ToList();
 
     public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = -5)
         => Raycast(new Ray(origin, direction), out hitInfo, maxDistance, layerMask);
@@ -47,8 +47,9 @@ public static class Physics
         return Live(layerMask).Exists(c => c.bounds.Intersects(b) && c.Overlaps(p, ax));
     }
 
-    // One fixed step: bodies move by their velocity, then each trigger whose bounds newly meet another
-    // object's collider gets OnTriggerEnter(other).
+    // One fixed step: bodies move by their velocity, then each trigger that newly meets another object's
+    // collider gets OnTriggerEnter(other). Bounds first, then for a box trigger its true shape, so that a
+    // trigger inside an island's bounds but clear of its surface stays quiet.
     public static void Simulate(float step)
     {
         foreach (Rigidbody r in Object.FindObjectsOfType<Rigidbody>())
@@ -60,7 +61,9 @@ public static class Physics
         List<Bounds> b = all.ConvertAll(c => c.bounds);
         for (int i = 0; i < all.Count; i++)
             for (int j = 0; j < all.Count; j++)
-                if (all[i].isTrigger && all[j].gameObject != all[i].gameObject && b[i].Intersects(b[j])) touching.Add((all[i], all[j]));
+                if (all[i].isTrigger && all[j].gameObject != all[i].gameObject && b[i].Intersects(b[j])
+                    && (all[i] is not BoxCollider box || all[j].Overlaps(box.Corners(out Vector3[] ax), ax)))
+                    touching.Add((all[i], all[j]));
         foreach ((Collider t, Collider o) in touching.Except(was).ToList())
             if (t != null && t.gameObject.activeInHierarchy) t.gameObject.SendMessage("OnTriggerEnter", o);
     }
