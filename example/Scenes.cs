@@ -217,16 +217,16 @@ public static class Scenes
         rideable.rightText = " E";
         rideable.textLines = 1;
 
-        Tether host = Part<Tether>("Tether Host", world, new Vector3(-5, 10.8f, 2.5f));
-        Tether end = Part<Tether>("Tether End", world, new Vector3(-5, 10.8f, -2.5f));
-        host.transform.localScale = end.transform.localScale = Vector3.one * 0.5f;
+        // A tether's pivot is the bottom of its box, where the rope is tied.
+        Tether host = Part<Tether>("Tether Host", world, new Vector3(-5, 10.55f, 2.5f));
+        Tether end = Part<Tether>("Tether End", world, new Vector3(-5, 10.55f, -2.5f));
+        host.GetComponent<BoxCollider>().size = end.GetComponent<BoxCollider>().size = Vector3.one * 0.5f;
+        host.GetComponent<BoxCollider>().center = end.GetComponent<BoxCollider>().center = new Vector3(0, 0.25f, 0);
         host.hostTether = true;
         host.rope = end.rope = rope;
         host.connectedTether = end;
         end.connectedTether = host;
         host.mass = end.mass = 1;
-        rope.startPosition = host.transform.localPosition;
-        rope.endPosition = end.transform.localPosition;
     }
 
     static void BuildHud(PlayerInteract interact, Transform canvas)

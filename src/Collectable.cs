@@ -72,7 +72,6 @@ public class Collectable : MonoBehaviour, ICollectable
 
     void OnDestroy()
     {
-        ProceduralIslands.cleanupList.Remove(gameObject);
         UnsubscribeToVolatileRigidbody();
     }
 
@@ -87,7 +86,6 @@ public class Collectable : MonoBehaviour, ICollectable
         {
             Vector2 delta = playerInteract.input.MouseDelta * playerInteract.playerLook.lookSensitivity;
             manualRotation = Quaternion.Euler(-delta.y, delta.x, 0) * manualRotation;
-            playerInteract.rotationArrows.position = transform.position;
         }
 
         bool hit = playerInteract.RaycastFromCamera(out RaycastHit hitInfo);

@@ -19,6 +19,9 @@ public class VertletRope : MonoBehaviour
     public float gravity = -1;
     public int constraintIterations = 20;
 
+    // The share of its velocity a segment keeps each step, so a swing dies down.
+    const float damping = 0.97f;
+
     float length;
     bool laid;
     LineRenderer lineRenderer;
@@ -63,7 +66,7 @@ public class VertletRope : MonoBehaviour
         Vector3 fall = Vector3.up * gravity * Time.fixedDeltaTime * Time.fixedDeltaTime;
         for (int i = 0; i < segments; i++)
         {
-            Vector3 velocity = ropeSegments[i].posNow - ropeSegments[i].posOld;
+            Vector3 velocity = (ropeSegments[i].posNow - ropeSegments[i].posOld) * damping;
             ropeSegments[i].posOld = ropeSegments[i].posNow;
             ropeSegments[i].posNow += velocity + fall;
         }
