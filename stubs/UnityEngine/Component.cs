@@ -12,10 +12,7 @@ public class Component : Object
     public Transform transform => gameObject.transform;
 
     public T GetComponent<T>() => gameObject.GetComponent<T>();
-    public Component GetComponent(Type type) => gameObject.GetComponent(type);
     public bool TryGetComponent<T>(out T component) => gameObject.TryGetComponent(out component);
-    public T[] GetComponents<T>() => gameObject.GetComponents<T>();
-    public T GetComponentInChildren<T>() => gameObject.GetComponentInChildren<T>();
     public T[] GetComponentsInChildren<T>(bool includeInactive = false) => gameObject.GetComponentsInChildren<T>(includeInactive);
 
     // Hooks of the stand-in: after AddComponent, on activity changes, on Destroy, after Instantiate copied it.
@@ -118,11 +115,6 @@ public class MonoBehaviour : Behaviour
     {
         foreach (Coroutine c in Host.coroutines)
             if ((object)c.owner == this && c.root == routine) c.done = true;
-    }
-
-    public void StopCoroutine(Coroutine routine)
-    {
-        if (routine != null) routine.done = true;
     }
 
     public void StopAllCoroutines()

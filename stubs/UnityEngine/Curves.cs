@@ -20,7 +20,6 @@ public class AnimationCurve
     public AnimationCurve(params Keyframe[] keys) { this.keys = keys; }
 
     public static AnimationCurve Linear(float t0, float v0, float t1, float v1) => new(new Keyframe(t0, v0), new Keyframe(t1, v1));
-    public static AnimationCurve Constant(float t0, float t1, float v) => Linear(t0, v, t1, v);
 
     public float Evaluate(float t)
     {

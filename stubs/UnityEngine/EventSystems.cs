@@ -10,5 +10,4 @@ public interface IPointerDownHandler : IEventSystemHandler
 
 public class PointerEventData
 {
-    public Vector2 position { get; set; }
 }

@@ -24,7 +24,6 @@ public abstract class UnityEventBase
 public class UnityEvent : UnityEventBase
 {
     public void AddListener(UnityAction call) => calls.Add(call);
-    public void RemoveListener(UnityAction call) => calls.Remove(call);
 
     public void Invoke()
     {
@@ -36,7 +35,6 @@ public class UnityEvent : UnityEventBase
 public class UnityEvent<T0> : UnityEventBase
 {
     public void AddListener(UnityAction<T0> call) => calls.Add(call);
-    public void RemoveListener(UnityAction<T0> call) => calls.Remove(call);
 
     public void Invoke(T0 arg0)
     {

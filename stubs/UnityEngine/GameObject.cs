@@ -59,7 +59,6 @@ public sealed class GameObject : Object
     public Component GetComponent(Type type) => comps.Find(type.IsInstanceOfType);
     public bool TryGetComponent<T>(out T component) => (component = GetComponent<T>()) != null;
     public T[] GetComponents<T>() => comps.OfType<T>().ToArray();
-    public T GetComponentInChildren<T>() => GetComponentsInChildren<T>().FirstOrDefault();
 
     public T[] GetComponentsInChildren<T>(bool includeInactive = false)
     {

@@ -7,8 +7,7 @@ namespace UnityEngine.InputSystem
     public enum InputActionType
     {
         Value,
-        Button,
-        PassThrough
+        Button
     }
 
     public class InputControl
@@ -199,11 +198,6 @@ namespace UnityEngine.InputSystem
             internal CallbackContext(InputAction action)
             {
                 this.action = action;
-            }
-
-            public T ReadValue<T>() where T : struct
-            {
-                return action.ReadValue<T>();
             }
         }
 

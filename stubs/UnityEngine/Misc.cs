@@ -3,11 +3,6 @@ using System;
 
 namespace UnityEngine;
 
-public static class Debug
-{
-    public static void Log(object message) => Host.log(message?.ToString() ?? "Null");
-}
-
 public static class Time
 {
     public static float deltaTime => 0.02f;
@@ -21,7 +16,7 @@ public static class Screen
     public static int height => 1080;
 }
 
-public enum CursorLockMode { None, Locked, Confined }
+public enum CursorLockMode { None, Locked }
 
 public static class Cursor
 {
@@ -42,7 +37,6 @@ public sealed class HideInInspector : Attribute { }
 [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
 public sealed class SpaceAttribute : Attribute
 {
-    public SpaceAttribute() { }
     public SpaceAttribute(float height) { }
 }
 

@@ -25,7 +25,6 @@ public class Object
     public static bool operator !=(Object a, Object b) => !(a == b);
     public override string ToString() => name + " (" + GetType().FullName + ")";
 
-    public static T Instantiate<T>(T original) where T : Object => Clone(original, null, false, false, default, default);
     public static T Instantiate<T>(T original, Transform parent) where T : Object => Clone(original, parent, true, false, default, default);
     public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent = null) where T : Object =>
         Clone(original, parent, true, true, position, rotation);

@@ -5,8 +5,6 @@ using System.Linq;
 
 namespace UnityEngine;
 
-public enum QueryTriggerInteraction { UseGlobal, Ignore, Collide }
-
 public struct RaycastHit
 {
     public Vector3 point, normal;
@@ -14,8 +12,6 @@ public struct RaycastHit
     public Collider collider;
 
     public Rigidbody rigidbody => collider != null ? collider.attachedRigidbody : null;
-    // As Unity: the rigidbody's transform when there is one.
-    public Transform transform => rigidbody != null ? rigidbody.transform : collider != null ? collider.transform : null;
 }
 
 // Queries see enabled colliders on active objects, triggers included. No collision response, no gravity.
@@ -25,9 +21,6 @@ public static class Physics
     static HashSet<(Collider, Collider)> touching = new();
 
     static List<Collider> Live(int mask) => Object.FindObjectsOfType<Collider>().Where(c => c.enabled && c.gameObject.activeInHierarchy && (mask & 1 << c.gameObject.layer) != 0 && !(c is MeshCollider m && !m.sharedMesh)).ToList();
-
-    public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = -5)
-        => Raycast(new Ray(origin, direction), out hitInfo, maxDistance, layerMask);
 
     public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = -5)
     {

@@ -85,14 +85,6 @@ public struct Quaternion
         return new Quaternion(a.x * r + b.x * s, a.y * r + b.y * s, a.z * r + b.z * s, a.w * r + b.w * s).normalized;
     }
 
-    public static Quaternion Slerp(Quaternion a, Quaternion b, float t)
-    {
-        float th = MathF.Acos(MathF.Min(MathF.Abs(Dot(a, b)), 1)), st = MathF.Sin(th);
-        t = Mathf.Clamp01(t);
-        // Linear between the arc's end weights gives the same point once normalized.
-        return st < 1e-4f ? LerpUnclamped(a, b, t) : LerpUnclamped(a, b, MathF.Sin(t * th) / (MathF.Sin((1 - t) * th) + MathF.Sin(t * th)));
-    }
-
     public static Quaternion operator *(Quaternion a, Quaternion b) => new(
         a.w * b.x + a.x * b.w + a.y * b.z - a.z * b.y,
         a.w * b.y - a.x * b.z + a.y * b.w + a.z * b.x,

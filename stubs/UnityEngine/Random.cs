@@ -34,16 +34,5 @@ public static class Random
         return (int)(min <= max ? min + r : min - r);
     }
 
-    public static Vector3 insideUnitSphere
-    {
-        get
-        {
-            Vector3 v;
-            do v = new Vector3(Range(-1f, 1f), Range(-1f, 1f), Range(-1f, 1f));
-            while (v.sqrMagnitude > 1);
-            return v;
-        }
-    }
-
     public static Color ColorHSV() => Color.HSVToRGB(value, value, value);
 }

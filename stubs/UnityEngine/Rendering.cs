@@ -10,8 +10,6 @@ public class Camera : Behaviour
     public float fieldOfView { get; set; } = 60;
     public Rect rect { get; set; } = new Rect(0, 0, 1, 1);
 
-    public static Camera main => FindObjectOfType<Camera>();
-
     void Viewport(out float x, out float y, out float w, out float h, out float t)
     {
         x = rect.x * Screen.width;
@@ -125,7 +123,6 @@ public class MeshRenderer : Renderer { }
 public class MeshFilter : Component
 {
     public Mesh mesh { get; set; }
-    public Mesh sharedMesh { get => mesh; set => mesh = value; }
 }
 
 public class Mesh : Object
@@ -163,7 +160,6 @@ public class LineRenderer : Renderer
     public bool useWorldSpace { get; set; } = true;
     public int positionCount { get => points.Length; set => Array.Resize(ref points, Math.Max(0, value)); }
 
-    public void SetPosition(int index, Vector3 position) => points[index] = position;
     public Vector3 GetPosition(int index) => points[index];
     public void SetPositions(Vector3[] positions) => Array.Copy(positions, points, Math.Min(positions.Length, points.Length));
 }

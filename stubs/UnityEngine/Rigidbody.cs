@@ -1,9 +1,9 @@
 // Stand-in for the Unity engine (physics): not the project's code.
 namespace UnityEngine;
 
-public enum ForceMode { Force = 0, Acceleration = 5, Impulse = 1, VelocityChange = 2 }
+public enum ForceMode { Force = 0, Acceleration = 5, Impulse = 1 }
 
-public enum CollisionDetectionMode { Discrete, Continuous, ContinuousDynamic, ContinuousSpeculative }
+public enum CollisionDetectionMode { Discrete, ContinuousSpeculative }
 
 // Only velocity is simulated (Physics.Simulate moves the transform); forces act at the centre.
 public class Rigidbody : Component

@@ -8,20 +8,14 @@ public struct Rect
     public Rect(float x, float y, float width, float height) { this.x = x; this.y = y; this.width = width; this.height = height; }
     public Rect(Rect r) : this(r.x, r.y, r.width, r.height) { }
 
-    public float xMin => x;
-    public float yMin => y;
     public float xMax => x + width;
     public float yMax => y + height;
-    public Vector2 min => new(x, y);
-    public Vector2 max => new(xMax, yMax);
 
     public Vector2 center
     {
         get => new(x + width / 2, y + height / 2);
         set { x = value.x - width / 2; y = value.y - height / 2; }
     }
-
-    public bool Contains(Vector2 p) => p.x >= x && p.x < xMax && p.y >= y && p.y < yMax;
 }
 
 public struct Bounds
@@ -30,7 +24,6 @@ public struct Bounds
 
     public Bounds(Vector3 center, Vector3 size) { this.center = center; extents = size / 2; }
 
-    public Vector3 size { get => extents * 2; set => extents = value / 2; }
     public Vector3 min => center - extents;
     public Vector3 max => center + extents;
 
@@ -41,9 +34,6 @@ public struct Bounds
     }
 
     public void Encapsulate(Vector3 p) => SetMinMax(Vector3.Min(min, p), Vector3.Max(max, p));
-    public void Encapsulate(Bounds b) => SetMinMax(Vector3.Min(min, b.min), Vector3.Max(max, b.max));
-
-    public bool Contains(Vector3 p) => Intersects(new Bounds(p, Vector3.zero));
 
     public bool Intersects(Bounds o)
     {

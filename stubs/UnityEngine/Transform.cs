@@ -28,7 +28,6 @@ public class Transform : Component, IEnumerable
     public Vector3 right { get => rotation * Vector3.right; set => rotation = Quaternion.FromToRotation(Vector3.right, value); }
     public Vector3 up { get => rotation * Vector3.up; set => rotation = Quaternion.FromToRotation(Vector3.up, value); }
     public Transform parent { get => p; set => SetParent(value); }
-    public Transform root => p is null ? this : p.root;
     public int childCount => children.Count;
 
     public Transform GetChild(int index) => children[index];
@@ -63,8 +62,6 @@ public class Transform : Component, IEnumerable
     }
 
     public Vector3 InverseTransformPoint(Vector3 v) => Div(Quaternion.Inverse(lr) * ((p is null ? v : p.InverseTransformPoint(v)) - LP), ls, Vector3.zero);
-    public Vector3 TransformDirection(Vector3 d) => rotation * d;
-    public Vector3 InverseTransformDirection(Vector3 d) => Quaternion.Inverse(rotation) * d;
 
     // Component-wise a / b, taking f where b is 0.
     static Vector3 Div(Vector3 a, Vector3 b, Vector3 f) => new Vector3(b.x == 0 ? f.x : a.x / b.x, b.y == 0 ? f.y : a.y / b.y, b.z == 0 ? f.z : a.z / b.z);
