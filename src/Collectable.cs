@@ -186,6 +186,17 @@ public class Collectable : MonoBehaviour, ICollectable
         playerInteract = null;
     }
 
+    // Ends the hold where the part is, without the checks of Drop.
+    public void LetGo()
+    {
+        playerInteract.currentCollectable = null;
+        heldByPlayer = false;
+        Disable();
+        EnableColliders(true);
+        SetRendererMaterialsToDefault();
+        playerInteract = null;
+    }
+
     // Eases the part into place under its new parent, then gives it the surface's rigidbody or,
     // when dropped, one of its own.
     IEnumerator PlacePart(Vector3 targetPosition, Quaternion targetRotation, Transform parent, Rigidbody surfaceRigidbody, bool ownRigidbody)

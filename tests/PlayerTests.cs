@@ -43,6 +43,20 @@ public class PlayerTests : GameTest
     }
 
     [Fact]
+    public void DyingWithATetherEndLetsItFallFree()
+    {
+        Tether host = Get<Tether>("Tether Host");
+        Run("mouse -127 0", "frames 1", "tap <Mouse>/leftButton");
+        Assert.Same(host, Player.currentCollectable);
+        Run("tp 0 -60 0", "frames 1");
+        Assert.Null(Player.currentCollectable);
+        Assert.False(host.heldByPlayer);
+        Assert.False(Find("Line").activeSelf);
+        Assert.Same(Get<Rigidbody>("Tether Host"), host.Rigidbody);
+        Assert.True(Get<Collider>("Tether Host").enabled);
+    }
+
+    [Fact]
     public void EOnAStationSetsItAloneAndRespawnAtStationGoesThere()
     {
         RespawnStation station = Get<RespawnStation>("Respawn Station");
