@@ -95,7 +95,6 @@ public static class Scenes
         movingMenu.menuLength = -1920;
 
         Transform mainPage = Ui("Main Page", movingMenu.menu, Vector2.zero, new Vector2(1920, 1080), centre);
-        Text("Game Title", mainPage, new Vector2(0, 300)).text = "Sky Islands";
         Button("Play", mainPage, new Vector2(0, 100), () => MenuController.LoadScene(1));
         Button("Options", mainPage, new Vector2(0, 0), () => movingMenu.IncreaseMenuIndex(1));
         Button("Quit", mainPage, new Vector2(0, -100), Application.Quit);
