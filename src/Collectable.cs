@@ -175,18 +175,15 @@ public class Collectable : MonoBehaviour, ICollectable
 
     public virtual void Drop()
     {
-        playerInteract.currentCollectable = null;
-        heldByPlayer = false;
-        Disable();
-        SetRendererMaterialsToDefault();
+        LetGo();
         UnsubscribeToVolatileRigidbody();
 
         placeCoroutine = PlacePart(transform.localPosition, transform.localRotation, FloatingWorldOrigin.origin, null, true);
         StartCoroutine(placeCoroutine);
-        playerInteract = null;
     }
 
-    // Ends the hold where the part is, without the checks of Drop.
+    // Ends the hold where the part is. Drop then eases it down; GrapplingHook calls it alone, since
+    // Tether's Drop refuses an end past the rope's length.
     public void LetGo()
     {
         playerInteract.currentCollectable = null;
