@@ -195,7 +195,7 @@ public static class Scenes
         T part = Part<T>(name, parent, position);
         part.horizontalRotator = Obj("Horizontal Rotator", part.transform, Vector3.zero).transform;
         part.verticalRotator = Obj("Vertical Rotator", part.horizontalRotator, new Vector3(0, 0.3f, 0)).transform;
-        part.cameraFocus = Obj("Camera Focus", part.verticalRotator, new Vector3(0, 0.2f, -0.3f)).transform;
+        part.cameraFocus = Obj("Camera Focus", part.transform, new Vector3(0, 0.5f, -0.3f)).transform;
         return part;
     }
 

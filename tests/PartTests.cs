@@ -85,6 +85,7 @@ public class PartTests : GameTest
         Run("mouse -700 -1000", "frames 60");
         Assert.Equal(260, cannon.horizontalRotator.localEulerAngles.y, 0.5f);
         Assert.Equal(50, cannon.verticalRotator.localEulerAngles.x, 0.5f);
+        Assert.InRange(Quaternion.Angle(cannon.verticalRotator.rotation, camera.rotation), 0, 1);
 
         Run("tap <Keyboard>/e");
         Assert.Null(Player.currentInspectable);
