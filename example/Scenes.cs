@@ -134,13 +134,7 @@ public static class Scenes
 
         GameObject deck = Solid("Deck", world.transform, new Vector3(0, 9.8f, 6), new Vector3(12, 1, 8));
         AirshipPart part = Part<AirshipPart>("Airship Part", world.transform, new Vector3(0, 10.8f, 5));
-        part.titleText = "Airship Part";
-        part.interactionTextLeft = "Pick Up";
-        part.interactionTextRight = " <i>0<#A37DE7>1</color>2</i>";
-        part.interactionTextLines = 1;
-        part.interactionTextLeftCollected = "Place\nRotate\nDrop";
         part.interactionTextRightCollected = " <i>0<#A37DE7>1</color>2</i>\n R\n Q";
-        part.interactionTextLinesCollected = 3;
         Spyglass spyglass = Inspectable<Spyglass>("Spyglass", world.transform, new Vector3(3.5f, 10.8f, 3.5f));
         spyglass.titleText = "Spyglass";
         spyglass.fovSpeed = 2;
@@ -185,9 +179,7 @@ public static class Scenes
 
     static T Part<T>(string name, Transform parent, Vector3 position) where T : Collectable
     {
-        T part = Solid(name, parent, position, Vector3.one).AddComponent<T>();
-        part.placeSpeed = 4;
-        return part;
+        return Solid(name, parent, position, Vector3.one).AddComponent<T>();
     }
 
     static T Inspectable<T>(string name, Transform parent, Vector3 position) where T : RotatingInspectable
