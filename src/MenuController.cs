@@ -239,7 +239,7 @@ public class MenuController : MonoBehaviour
             // A cancel passes null so the caller keeps its old label.
             callback(operation.canceled ? null : InputManager.FormatKeybindString(operation.selectedControl.name));
 
-            string keyString = operation.selectedControl.path;
+            string keyString = operation.selectedControl?.path;
             operation.Dispose();
             inputManager.OnEnable();
             print("REBOUND KEY TO " + keyString);
@@ -251,6 +251,7 @@ public class MenuController : MonoBehaviour
             .WithControlsExcluding("/Keyboard/Escape")
             .WithCancelingThrough("/Keyboard/Escape")
             .OnMatchWaitForAnother(0.1f)
+            .OnCancel(OnOperationComplete)
             .OnComplete(OnOperationComplete).Start();
     }
 

@@ -231,7 +231,7 @@ namespace UnityEngine.InputSystem
             readonly InputAction action;
             readonly List<string> excluded = new List<string>();
             string cancelPath;
-            Action<RebindingOperation> onComplete;
+            Action<RebindingOperation> onComplete, onCancel;
 
             public bool canceled { get; private set; }
             public InputControl selectedControl { get; private set; }
@@ -265,6 +265,12 @@ namespace UnityEngine.InputSystem
                 return this;
             }
 
+            public RebindingOperation OnCancel(Action<RebindingOperation> callback)
+            {
+                onCancel = callback;
+                return this;
+            }
+
             public RebindingOperation Start()
             {
                 running.Add(this);
@@ -276,7 +282,7 @@ namespace UnityEngine.InputSystem
                 running.Remove(this);
             }
 
-            // Offers one pressed control; true once the operation has ended. The cancelling control also completes it.
+            // Offers one pressed control; true once the operation has ended. The cancelling control calls OnCancel alone.
             internal bool Take(string path)
             {
                 string canon = Host.Canon(path);
@@ -286,11 +292,13 @@ namespace UnityEngine.InputSystem
                     return false;
                 }
                 running.Remove(this);
-                selectedControl = new InputControl(path);
-                if (!canceled)
+                if (canceled)
                 {
-                    action.bindings[0][0] = path;
+                    onCancel?.Invoke(this);
+                    return true;
                 }
+                selectedControl = new InputControl(path);
+                action.bindings[0][0] = path;
                 onComplete?.Invoke(this);
                 return true;
             }
