@@ -343,8 +343,8 @@ public class ProceduralIslands : MonoBehaviour
         island.bottomGameObject.transform.eulerAngles = new Vector3(180, 0, 0);
         island.bottomGameObject.transform.localScale = new Vector3(1f, 1f, -1f);
         // The vertical offset uses the lowest vertex height of both meshes to find where the
-        // flipped bottom meets the top.
-        island.bottomGameObject.transform.localPosition = new Vector3(island.topGameObject.transform.localPosition.x, -island.topGameObject.transform.localPosition.y + island.topGameObject.transform.TransformPoint(Vector3.up * island.topMeshData.MinVertexHeight).y + island.topGameObject.transform.TransformPoint(Vector3.up * island.bottomMeshData.MinVertexHeight).y, island.topGameObject.transform.localPosition.z);
+        // flipped bottom meets the top, both taken back into the origin's space.
+        island.bottomGameObject.transform.localPosition = new Vector3(island.topGameObject.transform.localPosition.x, -island.topGameObject.transform.localPosition.y + FloatingWorldOrigin.origin.InverseTransformPoint(island.topGameObject.transform.TransformPoint(Vector3.up * island.topMeshData.MinVertexHeight)).y + FloatingWorldOrigin.origin.InverseTransformPoint(island.topGameObject.transform.TransformPoint(Vector3.up * island.bottomMeshData.MinVertexHeight)).y, island.topGameObject.transform.localPosition.z);
 
         // Add main island to the list of islands.
         chunks[island.Coordinate] = island;
@@ -458,6 +458,12 @@ public class ProceduralIslands : MonoBehaviour
             }
 
             list.Remove(index);
+        }
+
+        // No object type grows in this biome, so the island gets none of this kind.
+        if (proceduralObject == null)
+        {
+            return;
         }
 
         int objectSubtypes = UnityEngine.Random.Range(minObjectSubtypes, maxObjectSubtypes);

@@ -65,6 +65,19 @@ public class WorldTests : GameTest
     }
 
     [Fact]
+    public void AnIslandWithNoTreeForItsBiomeStillGrowsAndItsBottomMeetsTheTopAfterAnOriginShift()
+    {
+        Host.LoadScene(1);
+        ProceduralIslands.instance.trees = new ProceduralObject[0];
+        FloatingWorldOrigin.origin.position = Vector3.down * 100;
+        Run("frames 1");
+        Island start = (Island)ProceduralIslands.chunks[Vector2Int.zero];
+        Assert.Equal(new[] { "Rock(Clone)", "Bush(Clone)" }, Kinds(start.topGameObject));
+        float meet = start.topGameObject.transform.localPosition.y + start.topMeshData.MinVertexHeight + start.bottomMeshData.MinVertexHeight;
+        Assert.Equal(meet, start.bottomGameObject.transform.localPosition.y, 3);
+    }
+
+    [Fact]
     public void PlayingAgainStartsFromAFreshWorld()
     {
         Run("frames 10");
