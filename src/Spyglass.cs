@@ -45,9 +45,12 @@ public class Spyglass : RotatingInspectable
         }
 
         // The profile settings are read again here in case Start has not run yet. The current
-        // vignette value is stored so EndInteract can return to it.
+        // vignette value is stored so EndInteract can return to it, unless a fade is still running.
         postProcessVolume.profile.TryGet(out vignette);
-        normalVignetteIntensity = vignette.intensity.value;
+        if (fovCoroutine == null)
+        {
+            normalVignetteIntensity = vignette.intensity.value;
+        }
         postProcessVolume.profile.TryGet(out lensDistortion);
 
         base.BeginInteract(playerInteract);

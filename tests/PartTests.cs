@@ -115,7 +115,7 @@ public class PartTests : GameTest
 
         Run("tap <Keyboard>/e", "frames 10");
         Assert.InRange(camera.fieldOfView, 10, 59);
-        Run("frames 30");
+        Run("tap <Keyboard>/e", "frames 5", "tap <Keyboard>/e", "frames 30");
         Assert.Equal(60, camera.fieldOfView);
         Assert.Equal(0.2f, vignette.intensity.value);
         Assert.Equal(0, lens.intensity.value);
