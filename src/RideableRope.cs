@@ -118,8 +118,9 @@ public class RideableRope : MonoBehaviour, IInspectable, IInteractInfo
     {
         int newSegment = segmentCurrent + direction;
 
-        // Stops at the rope ends so no segment index goes outside 0..segments-1.
-        if (newSegment < 0 || newSegment >= rope.segments)
+        // Stops once the player has reached a rope end, so no segment index goes outside
+        // 0..segments-1.
+        if ((newSegment < 0 || newSegment >= rope.segments) && segmentInterpolant <= 0)
             return;
 
         // Dividing by the span length turns a speed in units into a fraction of one span. The sign
@@ -242,6 +243,7 @@ public class RideableRope : MonoBehaviour, IInspectable, IInteractInfo
         {
             direction = 0;
             speed = 0;
+            segmentInterpolant = 0;
 
             // The hit point is in world space while segment positions are relative to the floating
             // origin, so the origin is taken off first.

@@ -47,8 +47,12 @@ public class TetherTests : GameTest
         }
         Assert.True(drawn.GetPosition(6).y < 10.3f);
 
-        Run("tap <Mouse>/leftButton", "frames 10", "tap <Keyboard>/q", "frames 30");
+        Run("tap <Mouse>/leftButton", "frames 10");
+        FloatingWorldOrigin.origin.position = Vector3.down * 10;
+        Vector3 held = host.localPosition;
+        Run("tap <Keyboard>/q", "frames 30");
         Assert.Null(Player.currentCollectable);
+        Assert.True(Vector3.Distance(held, host.localPosition) < 0.1f);
         Assert.False(line.gameObject.activeSelf);
         Assert.NotNull(host.GetComponent<Rigidbody>());
 
@@ -84,5 +88,16 @@ public class TetherTests : GameTest
         Assert.False(rope.attached);
         Assert.Equal(0, Player.InteractionLockRequests);
         Assert.Equal(vy + 5, body.velocity.y, 2);
+
+        // A new grab holds the player to the segment under the crosshair, and riding toward the start reaches it.
+        Run("tp 0 10 0", "mouse 0 -22", "frames 1");
+        Transform camera = Player.playerLook.transform;
+        Physics.Raycast(new Ray(camera.position, camera.forward), out RaycastHit hit, PlayerInteract.interactDistance);
+        int grabbed = rope.ClosestSegment(hit.point - FloatingWorldOrigin.origin.position);
+        VertletRope.RopeSegment[] segments = Get<VertletRope>("Rope").ropeSegments;
+        Run("tap <Keyboard>/e", "frames 1");
+        Assert.Equal(rope.rideDistance, Vector3.Distance(player.localPosition, segments[grabbed].posNow), 2);
+        Run("press <Keyboard>/d", "frames 300");
+        Assert.Equal(rope.rideDistance, Vector3.Distance(player.localPosition, segments[0].posNow), 2);
     }
 }
