@@ -104,12 +104,8 @@ public class Collectable : MonoBehaviour, ICollectable
         transform.rotation = rotation;
 
         bool obstructed = !hit || Obstructed(previewPosition, rotation);
-        Color color = playerInteract.SetPreviewColor(Color.Lerp(playerInteract.previewMaterialColor, obstructed ? playerInteract.previewColorObstructed : playerInteract.previewColorClear,
+        playerInteract.SetPreviewColor(Color.Lerp(playerInteract.previewMaterialColor, obstructed ? playerInteract.previewColorObstructed : playerInteract.previewColorClear,
             playerInteract.previewColorLerpSpeed * Time.deltaTime));
-        // The outline code gives the renderers copies of the preview material, so they take the colour too.
-        foreach (Renderer renderer in renderers)
-            foreach (Material material in renderer.sharedMaterials)
-                material.color = color;
     }
 
     // Where the part goes for a crosshair hit: upright on the surface, facing the way the player

@@ -202,9 +202,9 @@ public class PlayerInteract : MonoBehaviour
 			interactionInfoDetailOutline.rectTransform.anchorMin = new(interactionInfoDetailOutline.rectTransform.anchorMin.x, playerLook.camera.rect.y);
 			interactionInfoDetailOutline.rectTransform.anchorMax = new(interactionInfoDetailOutline.rectTransform.anchorMax.x, playerLook.camera.rect.y);
 
-			// If the panel would run past the right edge of the screen, it flips to the left of
+			// If the panel would run past the right edge of the viewport, it flips to the left of
 			// the crosshair.
-			if(position.x + interactionInfoTitleOutline.rectTransform.rect.width - Screen.width > 0) 
+			if(position.x + interactionInfoTitleOutline.rectTransform.rect.width - ScreenRight > 0) 
 			{
 				position -= new Vector2(interactionInfoTitleOutline.rectTransform.rect.width, 0);
 			}
@@ -480,7 +480,7 @@ public class PlayerInteract : MonoBehaviour
 				{
 					for (int i = 0; i < focusedAirshipPart.renderers.Length; i++)
 					{
-						List<Material> materials = focusedAirshipPart.renderers[i].materials.ToList();
+						List<Material> materials = focusedAirshipPart.renderers[i].sharedMaterials.ToList();
 						// Assumes the last two materials are the outline mask and fill added
 						// below.
 						materials.RemoveAt(materials.Count - 1);
@@ -492,7 +492,7 @@ public class PlayerInteract : MonoBehaviour
 
 				for (int i = 0; i < focusedAirshipPart.renderers.Length; i++)
 				{
-					List<Material> materials = focusedAirshipPart.renderers[i].materials.ToList();
+					List<Material> materials = focusedAirshipPart.renderers[i].sharedMaterials.ToList();
 					materials.Add(outlineMaskMaterial);
 					materials.Add(outlineFillMaterial);
 					focusedAirshipPart.renderers[i].materials = materials.ToArray();
@@ -503,7 +503,7 @@ public class PlayerInteract : MonoBehaviour
 		{
 			for (int i = 0; i < focusedAirshipPart.renderers.Length; i++)
 			{
-				List<Material> materials = focusedAirshipPart.renderers[i].materials.ToList();
+				List<Material> materials = focusedAirshipPart.renderers[i].sharedMaterials.ToList();
 				materials.RemoveAt(materials.Count - 1);
 				materials.RemoveAt(materials.Count - 1);
 				focusedAirshipPart.renderers[i].materials = materials.ToArray();
