@@ -91,8 +91,7 @@ public class TetherTests : GameTest
 
         // A new grab holds the player to the segment under the crosshair, and riding toward the start reaches it.
         Run("tp 0 10 0", "mouse 0 -22", "frames 1");
-        Transform camera = Player.playerLook.transform;
-        Physics.Raycast(new Ray(camera.position, camera.forward), out RaycastHit hit, PlayerInteract.interactDistance);
+        Player.RaycastFromCamera(out RaycastHit hit);
         int grabbed = rope.ClosestSegment(hit.point - FloatingWorldOrigin.origin.position);
         VertletRope.RopeSegment[] segments = Get<VertletRope>("Rope").ropeSegments;
         Run("tap <Keyboard>/e", "frames 1");
