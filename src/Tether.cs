@@ -30,7 +30,7 @@ public class Tether : Collectable
         base.Awake();
         if (hostTether)
         {
-            rope.Setup((float)rope.maxLength);
+            rope.Setup(rope.maxLength);
         }
         // Starts by assuming the two ends are on different bodies. The true value is worked out
         // each time a rigidbody changes.
@@ -95,7 +95,7 @@ public class Tether : Collectable
                     // The velocity that brings the predicted gap back to maxLength within one
                     // step. For example, a 0.2 unit overshoot at a 0.02 s step gives 10 units per
                     // second.
-                    Vector3 delta = ((predictedPlayerPos - connectedTetherPos).normalized * (float)rope.maxLength + connectedTetherPos - playerPos - velOffset) / Time.fixedDeltaTime;
+                    Vector3 delta = ((predictedPlayerPos - connectedTetherPos).normalized * rope.maxLength + connectedTetherPos - playerPos - velOffset) / Time.fixedDeltaTime;
 
                     // Each side is scaled by the other side's mass, falling back to 1, and the two
                     // pushes point in opposite directions.
@@ -128,7 +128,7 @@ public class Tether : Collectable
 
             // The angle of the screen-space line in degrees, from -180 to 180, used to turn the
             // line and its label.
-            Vector3 direction = new Vector3(0, 0, Mathf.Atan2(posOnScreen2.y - posOnScreen.y, posOnScreen2.x - posOnScreen.x) * 180 / Mathf.PI);
+            Vector3 direction = new Vector3(0, 0, Mathf.Atan2(posOnScreen2.y - posOnScreen.y, posOnScreen2.x - posOnScreen.x) * Mathf.Rad2Deg);
             playerInteract.lineRect.transform.localEulerAngles = direction;
 
             // When the line points left, the label is turned 180 degrees and moved back by its own
@@ -242,16 +242,16 @@ public class Tether : Collectable
 
     public override bool Place()
     {
-        if (playerInteract.RaycastFromCamera(out RaycastHit hitHit))
+        if (playerInteract.RaycastFromCamera(out RaycastHit raycastHit))
         {
-            Transform hit = hitHit.collider.transform;
+            Transform hit = raycastHit.collider.transform;
 
-            Vector3 localPos = hit.InverseTransformPoint(hitHit.point);
-            Vector3 globalPos = hitHit.point;
+            Vector3 localPos = hit.InverseTransformPoint(raycastHit.point);
+            Vector3 globalPos = raycastHit.point;
 
             // Turns the player's facing so its up direction matches the surface normal, then
             // expresses that rotation in the hit object's local space.
-            Quaternion localRotation = Quaternion.Inverse(hit.rotation) * (Quaternion.FromToRotation(hit.up, hitHit.normal) * hit.rotation * player.rotation);
+            Quaternion localRotation = Quaternion.Inverse(hit.rotation) * (Quaternion.FromToRotation(hit.up, raycastHit.normal) * hit.rotation * player.rotation);
 
             if (Vector3.Distance(globalPos, connectedTether.transform.position) > rope.maxLength)
                 return false;
@@ -267,7 +267,7 @@ public class Tether : Collectable
             // hit object's rigidbody at the end, which is null for static surfaces.
             Rigidbody = null;
 
-            placeCoroutine = PlacePart(localPos, localRotation, hit, hitHit.rigidbody);
+            placeCoroutine = PlacePart(localPos, localRotation, hit, raycastHit.rigidbody);
             StartCoroutine(placeCoroutine);
 
             heldByPlayer = false;
