@@ -97,9 +97,8 @@ public class MenuController : MonoBehaviour
                 time = 1;
             }
 
-            float t = time;
-            rect.y = Mathf.Lerp(originalRect.y, targetRect.y, t);
-            rect.height = Mathf.Lerp(originalRect.height, targetRect.height, t);
+            rect.y = Mathf.Lerp(originalRect.y, targetRect.y, time);
+            rect.height = Mathf.Lerp(originalRect.height, targetRect.height, time);
             FloatingWorldOrigin.playerInteracts[0].playerLook.camera.rect = rect;
         }
     }

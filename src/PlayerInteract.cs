@@ -123,7 +123,7 @@ public class PlayerInteract : MonoBehaviour
 	private void Awake()
 	{
 		playerMovement = GetComponent<PlayerMovement>();
-		cameraTransform = playerLook.GetComponent<Transform>();
+		cameraTransform = playerLook.transform;
 		input = GetComponent<InputManager>();
 
 		interactOutlineThickness = interactionInfoTitleOutline.thickness;
