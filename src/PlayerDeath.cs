@@ -63,9 +63,9 @@ public class PlayerDeath : MonoBehaviour
 		// player.
 		for (int i = 0; i < player.childCount; i++)
 		{
-			if (player.GetChild(i).TryGetComponent(out Tether line))
+			if (player.GetChild(i).TryGetComponent(out Tether tether))
 			{
-				line.OnConnectedRigidbodyChanged(null);
+				tether.OnConnectedRigidbodyChanged(null);
 			}
 		}
 	}

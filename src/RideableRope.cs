@@ -162,11 +162,11 @@ public class RideableRope : MonoBehaviour, IInspectable, IInteractInfo
     {
         // Compares the input direction, seen from the camera, against the rope axis. A positive
         // result means moving toward the end.
-        float temp = Vector3.Dot((playerInteract.playerLook.transform.forward * playerInteract.input.Movement.y + playerInteract.playerLook.transform.right * playerInteract.input.Movement.x).normalized, (rope.endPosition - rope.startPosition).normalized);
+        float alignment = Vector3.Dot((playerInteract.playerLook.transform.forward * playerInteract.input.Movement.y + playerInteract.playerLook.transform.right * playerInteract.input.Movement.x).normalized, (rope.endPosition - rope.startPosition).normalized);
 
         // Rounds away from zero, so any non-zero dot product becomes +1 or -1, and only an exact 0
         // gives 0.
-        int newDirection = (temp > 0) ? Mathf.CeilToInt(temp) : Mathf.FloorToInt(temp);
+        int newDirection = (alignment > 0) ? Mathf.CeilToInt(alignment) : Mathf.FloorToInt(alignment);
 
         // When input is released, or the input is exactly perpendicular to the rope, the last
         // direction is kept.
